@@ -24,7 +24,7 @@ namespace WelsaTia.Lib
             this.power = 0x32;
             this.powermode = UsbPowerMode.BusPower;
             this.releaseVersion = 0x0001;
-            this.flushBuffers = UsbFlushBuffers.FlushRx | UsbFlushBuffers.FlushTx;
+            this.flushBuffers = UsbFlushBuffers.FlushRxOpen | UsbFlushBuffers.FlushTxOpen;
             this.mask = UsbMask.SetVidPid;
         }
 
