@@ -11,8 +11,8 @@ namespace WelsaTia.Enums
     public class EnumHelper
     {
         /// <summary>
-        /// Range100mV has no case here, so it produces "NONE". FromVoltageString can still return
-        /// Range100mV, so the two directions do not fully round-trip.
+        /// Every member except Auto maps to its full-scale value in volts. For example, Range100mV
+        /// gives "0.1", which FromVoltageString turns back into Range100mV.
         /// </summary>
         public static string GetString(VoltageRangeEnums range)
         {
@@ -28,6 +28,8 @@ namespace WelsaTia.Enums
                     return "10";
                 case VoltageRangeEnums.Range1V:
                     return "1";
+                case VoltageRangeEnums.Range100mV:
+                    return "0.1";
                 default:
                     return "NONE";
             }
@@ -174,8 +176,9 @@ namespace WelsaTia.Enums
         /// </summary>
         public static ResistanceRangeEnums FromResistanceString(string str)
         {
-            str = str.ToUpper();
-            if (str == "AUTO")
+            // Only the comparison with "AUTO" ignores case: ResistanceResult's suffixes are
+            // case-sensitive, so the text is parsed as given.
+            if (str.ToUpper() == "AUTO")
             {
                 return ResistanceRangeEnums.Auto;
             }

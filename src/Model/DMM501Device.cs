@@ -21,7 +21,7 @@ namespace WelsaTia.Model
 
         public static string[] CurrentRanges = new string[]
         {
-            "AUTO", "3A", "1A", "100mA", "10mV", "1mA", "100uA", "10uA"
+            "AUTO", "3A", "1A", "100mA", "10mA", "1mA", "100uA", "10uA"
         };
 
         public static string[] ResistanceRanges = new string[]

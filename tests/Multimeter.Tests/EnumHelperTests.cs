@@ -1,4 +1,5 @@
 using WelsaTia.Enums;
+using WelsaTia.Model;
 using Xunit;
 
 namespace WelsaTia.Tests
@@ -73,6 +74,41 @@ namespace WelsaTia.Tests
             Assert.Equal("NONE", EnumHelper.GetString((VoltageRangeEnums)99));
             Assert.Equal("NONE", EnumHelper.GetString((CurrentRangeEnums)99));
             Assert.Equal("NONE", EnumHelper.GetString((ResistanceRangeEnums)99));
+        }
+        [Fact]
+        public void EveryVoltageRangeTextRoundTrips()
+        {
+            var ranges = new[] { VoltageRangeEnums.Auto, VoltageRangeEnums.Range250V, VoltageRangeEnums.Range100V, VoltageRangeEnums.Range10V, VoltageRangeEnums.Range1V, VoltageRangeEnums.Range100mV };
+            var values = new[] { "AUTO", "250", "100", "10", "1", "0.1" };
+            for (int i = 0; i < ranges.Length; i++)
+            {
+                Assert.Equal(ranges[i], EnumHelper.FromVoltageString(DMM501Device.VoltageRanges[i]));
+                Assert.Equal(values[i], EnumHelper.GetString(ranges[i]));
+            }
+        }
+
+        [Fact]
+        public void EveryCurrentRangeTextRoundTrips()
+        {
+            var ranges = new[] { CurrentRangeEnums.Auto, CurrentRangeEnums.Range3A, CurrentRangeEnums.Range1A, CurrentRangeEnums.Range100mA, CurrentRangeEnums.Range10mA, CurrentRangeEnums.Range1mA, CurrentRangeEnums.Range100uA, CurrentRangeEnums.Range10uA };
+            var values = new[] { "AUTO", "3", "1", "0.1", "0.01", "0.001", "0.0001", "0.00001" };
+            for (int i = 0; i < ranges.Length; i++)
+            {
+                Assert.Equal(ranges[i], EnumHelper.FromCurrentString(DMM501Device.CurrentRanges[i]));
+                Assert.Equal(values[i], EnumHelper.GetString(ranges[i]));
+            }
+        }
+
+        [Fact]
+        public void EveryResistanceRangeTextRoundTrips()
+        {
+            var ranges = new[] { ResistanceRangeEnums.Auto, ResistanceRangeEnums.Range1MR, ResistanceRangeEnums.Range100kR, ResistanceRangeEnums.Range10kR, ResistanceRangeEnums.Range1kR, ResistanceRangeEnums.Range100R, ResistanceRangeEnums.Range1R };
+            var values = new[] { "AUTO", "1000000", "100000", "10000", "1000", "100", "1" };
+            for (int i = 0; i < ranges.Length; i++)
+            {
+                Assert.Equal(ranges[i], EnumHelper.FromResistanceString(DMM501Device.ResistanceRanges[i]));
+                Assert.Equal(values[i], EnumHelper.GetString(ranges[i]));
+            }
         }
     }
 }
