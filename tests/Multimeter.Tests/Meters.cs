@@ -19,9 +19,13 @@ namespace WelsaTia.Tests
         public const ushort Vid = 0x10C4;
         public const ushort Pid = 0xEA80;
 
+        /// <summary>
+        /// Writes the file aside and moves it in, so that no watcher reads it half-written.
+        /// </summary>
         public static void Plug(params string[] lines)
         {
-            File.WriteAllLines("cp2110-devices.txt", lines);
+            File.WriteAllLines("cp2110-devices.new", lines);
+            File.Move("cp2110-devices.new", "cp2110-devices.txt", true);
         }
 
         public static UsbHidDevice Open(string readings = "", [CallerMemberName] string serial = null)

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using WelsaTia.Api;
@@ -42,7 +41,7 @@ namespace WelsaTia.Tests
             api.AddUsbEvent += id => added.Add(id);
             api.RemoveUsbEvent += id => removed.Add(id);
 
-            File.AppendAllLines("cp2110-devices.txt", new[] { "10C4 EA80 FOLLOW2" });
+            Meters.Plug("10C4 EA80 FOLLOW1", "10C4 EA80 FOLLOW2");
             Assert.True(added.TryTake(out string addedId, 10000));
             Assert.Equal("10C4-EA80-FOLLOW2", addedId);
             Assert.True(api.GetDevice(addedId).IsOpen);
