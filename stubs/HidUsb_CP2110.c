@@ -220,7 +220,7 @@ static void read_value(meter_t *meter, int quantity, const char *resolution, cha
 }
 
 /* A SENS:<group>:<setting> command: set with " X", ask with "?". */
-static int sense_command(meter_t *meter, const char *command, char *reply, size_t size)
+static void sense_command(meter_t *meter, const char *command, char *reply, size_t size)
 {
     for (int group = 0; group < 3; group++)
     {
@@ -250,17 +250,16 @@ static int sense_command(meter_t *meter, const char *command, char *reply, size_
                 {
                     snprintf(reply, size, "%s", value);
                 }
-                return 1;
+                return;
             }
             if (rest[0] == ' ')
             {
                 snprintf(value, sizeof meter->settings[group][setting], "%s", rest + 1);
                 snprintf(reply, size, "OK");
-                return 1;
+                return;
             }
         }
     }
-    return 0;
 }
 
 /* Answers one command line; anything it doesn't know gets "ERR". */
