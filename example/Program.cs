@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using WelsaTia.Api;
 using WelsaTia.Enums;
@@ -25,11 +26,12 @@ namespace WelsaTia.Example
                 Show(api.GetDevice(id));
             };
             api.RemoveUsbEvent += id => Console.WriteLine("Removed: " + id);
-            if (api.GetDevices().Count == 0)
+            List<UsbHidDevice> devices = api.GetDevices();
+            if (devices.Count == 0)
             {
                 Console.WriteLine("No meter is plugged in.");
             }
-            foreach (UsbHidDevice device in api.GetDevices())
+            foreach (UsbHidDevice device in devices)
             {
                 Show(device);
             }
