@@ -50,11 +50,11 @@ namespace WelsaTia.Example
                 DMM501Device meter = new DMM501Device(device);
                 Console.WriteLine("IDN: " + meter.IDN);
                 VoltageResult voltage = new VoltageResult(meter.MeasureVoltageDC(VoltageRangeEnums.Auto, "0.001"));
-                Console.WriteLine($"DC voltage: {voltage.DisplayValue} {voltage.DisplayUnit}");
+                Console.WriteLine($"DC voltage: {voltage.DisplayValue:0.######} {voltage.DisplayUnit}");
                 CurrentResult current = new CurrentResult(meter.MeasureCurrentDC(CurrentRangeEnums.Auto, "0.000001"));
-                Console.WriteLine($"DC current: {current.DisplayValue} {current.DisplayUnit}");
+                Console.WriteLine($"DC current: {current.DisplayValue:0.######} {current.DisplayUnit}");
                 ResistanceResult resistance = new ResistanceResult(meter.MeasureResistance(ResistanceRangeEnums.Auto, "0.01"));
-                Console.WriteLine($"Resistance: {resistance.DisplayValue} {resistance.DisplayUnit}");
+                Console.WriteLine($"Resistance: {resistance.DisplayValue:0.######} {resistance.DisplayUnit}");
             }
             catch (Exception exception)
             {

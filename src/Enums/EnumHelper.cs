@@ -12,7 +12,7 @@ namespace WelsaTia.Enums
     {
         /// <summary>
         /// Every member except Auto maps to its full-scale value in volts. For example, Range100mV
-        /// gives "0.1", which FromVoltageString turns back into Range100mV.
+        /// gives "0.1".
         /// </summary>
         public static string GetString(VoltageRangeEnums range)
         {
