@@ -1,3 +1,4 @@
+using System;
 using WelsaTia.Enums;
 using WelsaTia.Model;
 using Xunit;
@@ -80,11 +81,7 @@ namespace WelsaTia.Tests
         {
             var ranges = new[] { VoltageRangeEnums.Auto, VoltageRangeEnums.Range250V, VoltageRangeEnums.Range100V, VoltageRangeEnums.Range10V, VoltageRangeEnums.Range1V, VoltageRangeEnums.Range100mV };
             var values = new[] { "AUTO", "250", "100", "10", "1", "0.1" };
-            for (int i = 0; i < ranges.Length; i++)
-            {
-                Assert.Equal(ranges[i], EnumHelper.FromVoltageString(DMM501Device.VoltageRanges[i]));
-                Assert.Equal(values[i], EnumHelper.GetString(ranges[i]));
-            }
+            AssertRoundTrips(ranges, DMM501Device.VoltageRanges, EnumHelper.FromVoltageString, values, EnumHelper.GetString);
         }
 
         [Fact]
@@ -92,11 +89,7 @@ namespace WelsaTia.Tests
         {
             var ranges = new[] { CurrentRangeEnums.Auto, CurrentRangeEnums.Range3A, CurrentRangeEnums.Range1A, CurrentRangeEnums.Range100mA, CurrentRangeEnums.Range10mA, CurrentRangeEnums.Range1mA, CurrentRangeEnums.Range100uA, CurrentRangeEnums.Range10uA };
             var values = new[] { "AUTO", "3", "1", "0.1", "0.01", "0.001", "0.0001", "0.00001" };
-            for (int i = 0; i < ranges.Length; i++)
-            {
-                Assert.Equal(ranges[i], EnumHelper.FromCurrentString(DMM501Device.CurrentRanges[i]));
-                Assert.Equal(values[i], EnumHelper.GetString(ranges[i]));
-            }
+            AssertRoundTrips(ranges, DMM501Device.CurrentRanges, EnumHelper.FromCurrentString, values, EnumHelper.GetString);
         }
 
         [Fact]
@@ -104,10 +97,18 @@ namespace WelsaTia.Tests
         {
             var ranges = new[] { ResistanceRangeEnums.Auto, ResistanceRangeEnums.Range1MR, ResistanceRangeEnums.Range100kR, ResistanceRangeEnums.Range10kR, ResistanceRangeEnums.Range1kR, ResistanceRangeEnums.Range100R, ResistanceRangeEnums.Range1R };
             var values = new[] { "AUTO", "1000000", "100000", "10000", "1000", "100", "1" };
+            AssertRoundTrips(ranges, DMM501Device.ResistanceRanges, EnumHelper.FromResistanceString, values, EnumHelper.GetString);
+        }
+
+        /// <summary>
+        /// Each of DMM501Device's range texts reads as its range, and each range gives its value.
+        /// </summary>
+        private static void AssertRoundTrips<T>(T[] ranges, string[] texts, Func<string, T> fromString, string[] values, Func<T, string> getString)
+        {
             for (int i = 0; i < ranges.Length; i++)
             {
-                Assert.Equal(ranges[i], EnumHelper.FromResistanceString(DMM501Device.ResistanceRanges[i]));
-                Assert.Equal(values[i], EnumHelper.GetString(ranges[i]));
+                Assert.Equal(ranges[i], fromString(texts[i]));
+                Assert.Equal(values[i], getString(ranges[i]));
             }
         }
     }
