@@ -19,7 +19,8 @@ namespace WelsaTia.Api
         private ushort Pid;
         /// <summary>
         /// Keys have the form "VVVV-PPPP-" followed by the device string for option 0x04, with the
-        /// VID and PID as four-digit uppercase hex. Events and GetDevice use these same keys.
+        /// VID and PID as four-digit uppercase hex. Events and GetDevice use these same keys. The
+        /// watcher handlers, which run on WMI threads, and the readers below lock it.
         /// </summary>
         private Dictionary<string, UsbHidDevice> DeviceMap = new Dictionary<string, UsbHidDevice>();
         #endregion
@@ -99,11 +100,17 @@ namespace WelsaTia.Api
         #region PRIVATE API
         public void USBDevice_Connected(object sender, EventArrivedEventArgs e)
         {
-            AddDevice();
+            lock (this.DeviceMap)
+            {
+                AddDevice();
+            }
         }
         public void USBDevice_Disconnected(object sender, EventArrivedEventArgs e)
         {
-            RemoveDevice();
+            lock (this.DeviceMap)
+            {
+                RemoveDevice();
+            }
         }
 
         /// <summary>
@@ -187,11 +194,14 @@ namespace WelsaTia.Api
         /// <returns></returns>
         public UsbHidDevice GetDevice(string id)
         {
-            if(DeviceMap.ContainsKey(id))
+            lock (this.DeviceMap)
             {
-                return DeviceMap[id];
+                if(DeviceMap.ContainsKey(id))
+                {
+                    return DeviceMap[id];
+                }
+                return null;
             }
-            return null;
         }
 
         /// <summary>
@@ -202,7 +212,10 @@ namespace WelsaTia.Api
         {
             List<UsbHidDevice> hidDeviceList = new List<UsbHidDevice>();
             // Returns a copy, so callers can change the list without affecting DeviceMap.
-            hidDeviceList.AddRange(this.DeviceMap.Values);
+            lock (this.DeviceMap)
+            {
+                hidDeviceList.AddRange(this.DeviceMap.Values);
+            }
             return hidDeviceList;
         }
 
@@ -213,7 +226,10 @@ namespace WelsaTia.Api
         public List<string> GetIds()
         {
             List<string> idList = new List<string>();
-            idList.AddRange(DeviceMap.Keys);
+            lock (this.DeviceMap)
+            {
+                idList.AddRange(DeviceMap.Keys);
+            }
             return idList;
         }
         #endregion

@@ -101,7 +101,7 @@ namespace WelsaTia.Lib
         ///
         public const int HID_UART_SHORT_STOP_BIT = 0x00;
         /// <summary>
-        /// Codes, not bit counts; UartConfig defaults to the long stop bit.
+        /// Codes, not bit counts; UartConfig(rate) uses the short stop bit.
         /// </summary>
         public const int HID_UART_LONG_STOP_BIT = 0x01;
         ///

@@ -248,7 +248,7 @@ namespace WelsaTia.Lib
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int CsHidUart_GetSerialString(IntPtr device, StringBuilder serialString, ref byte strlen);
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int CsHidUart_GetPinConfig(IntPtr device, ref byte[] pinConfig, ref bool useSuspendValues, ref UInt16 suspendValue, ref UInt16 suspendMode, ref byte rs485Level, ref byte clkDiv);
+        public static extern int CsHidUart_GetPinConfig(IntPtr device, [Out] byte[] pinConfig, ref bool useSuspendValues, ref UInt16 suspendValue, ref UInt16 suspendMode, ref byte rs485Level, ref byte clkDiv);
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int CsHidUart_SetPinConfig(IntPtr device, byte[] pinConfig, bool useSuspendValues, UInt16 suspendValue, UInt16 suspendMode, byte rs485Level, byte clkDiv);
         #endregion
@@ -260,7 +260,7 @@ namespace WelsaTia.Lib
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int CsCP2114_SetPinConfig(IntPtr device, byte[] pinConfig, bool useSuspendValues, ushort suspendValue, ushort suspendMode, byte clkDiv);
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int CsCP2114_GetPinConfig(IntPtr device, ref byte[] pinConfig, ref bool useSuspendValues, ref ushort suspendValue, ref ushort suspendMode, ref byte clkDiv);
+        public static extern int CsCP2114_GetPinConfig(IntPtr device, [Out] byte[] pinConfig, ref bool useSuspendValues, ref ushort suspendValue, ref ushort suspendMode, ref byte clkDiv);
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int CsCP2114_GetDeviceStatus(IntPtr device, ref byte pCP2114Status);
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
@@ -276,18 +276,18 @@ namespace WelsaTia.Lib
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int CsCP2114_SetDacRegisters(IntPtr device, byte[] pDacConfigBuffer, byte dacConfigBufferLength);
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int CsCP2114_GetDacRegisters(IntPtr device, byte dacStartAddress, byte dacRegistersToRead, ref byte[] pDacConfigBuffer);
+        public static extern int CsCP2114_GetDacRegisters(IntPtr device, byte dacStartAddress, byte dacRegistersToRead, [Out] byte[] pDacConfigBuffer);
 
         // Create an OTP config, that may either be retained in the API DLL or passed into the 
         // CsCP2114_WriteOtpConfigBlock() function call
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int CsCP2114_CreateOtpConfig(IntPtr device, ushort configBufferLength, ref byte[] pConfigBuffer);
+        public static extern int CsCP2114_CreateOtpConfig(IntPtr device, ushort configBufferLength, [Out] byte[] pConfigBuffer);
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int CsCP2114_SetBootConfig(IntPtr device, byte cp2114ConfigNumber);
 
         // Read and Write to OTP/ Flash
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int CsCP2114_ReadOTP(IntPtr device, UInt32 cp2114Address, ref byte[] pReadBuffer, UInt32 ReadLength);
+        public static extern int CsCP2114_ReadOTP(IntPtr device, UInt32 cp2114Address, [Out] byte[] pReadBuffer, UInt32 ReadLength);
         /// <summary>
         /// writeLength must not exceed the length of pWriteBuffer.
         /// </summary>
@@ -298,7 +298,7 @@ namespace WelsaTia.Lib
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int CsCP2114_I2cWriteData(IntPtr device, byte slaveAddress, byte[] pWriteBuffer, byte writeLength);
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int CsCP2114_I2cReadData(IntPtr device, byte slaveAddress, byte[] pWriteBuffer, byte WriteLength, ref byte[] pReadBuffer, byte ReadLength);
+        public static extern int CsCP2114_I2cReadData(IntPtr device, byte slaveAddress, byte[] pWriteBuffer, byte WriteLength, [Out] byte[] pReadBuffer, byte ReadLength);
         #endregion
         #endregion
     }

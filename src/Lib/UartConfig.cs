@@ -18,14 +18,14 @@ namespace WelsaTia.Lib
 
         /// <summary>
         /// Sets only the baud rate; the other fields get the common 8-N-1 setup with no flow
-        /// control and the long stop bit.
+        /// control and one (short) stop bit.
         /// </summary>
         public UartConfig(uint rate)
         {
             this.baudrate = rate;
             this.dataBits = UartDataBits.EightDataBits;
             this.parity = UartParity.NoParity;
-            this.stopBits = UartStopBits.LongStopBit;
+            this.stopBits = UartStopBits.ShortStopBit;
             this.flowControl = UartFlowControl.NoFlowControl;
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using WelsaTia.Enums;
+using WelsaTia.Lib;
 using WelsaTia.Model;
 using Xunit;
 
@@ -25,6 +26,7 @@ namespace WelsaTia.Tests
             Assert.Contains("ConnectingReadsTheIdentity", meter.IDN);
             Assert.DoesNotContain("\r\n", meter.IDN);
             Assert.Equal(115200u, device.GetConfig().baudrate);
+            Assert.Equal(UartStopBits.ShortStopBit, device.GetConfig().stopBits);
             Assert.Equal(50u, device.WriteTimeOut);
         }
 
