@@ -18,7 +18,7 @@ namespace WelsaTia.Api
         private ushort Vid;
         private ushort Pid;
         /// <summary>
-        /// Keys have the form "VVVV-PPPP-" followed by the device string for option 0x04, with the
+        /// Keys have the form "VVVV-PPPP-" followed by the device's serial string, with the
         /// VID and PID as four-digit uppercase hex. Events and GetDevice use these same keys. The
         /// watcher handlers, which run on WMI threads, and the readers below lock it.
         /// </summary>
@@ -126,7 +126,7 @@ namespace WelsaTia.Api
             for (UInt32 i = 0; i < deviceCount; i++)
             {
                 StringBuilder path = new StringBuilder(256);
-                if (SLABHIDMethod.CsHidUart_GetString(i, Vid, Pid, path, 0x04) == 0)
+                if (SLABHIDMethod.CsHidUart_GetString(i, Vid, Pid, path, SLABHIDDefine.HID_UART_GET_SERIAL_STR) == 0)
                 {
                     string str = path.ToString();
                     string key = string.Format("{0:X4}-{1:X4}-",Vid,Pid);
@@ -158,7 +158,7 @@ namespace WelsaTia.Api
                 StringBuilder path = new StringBuilder(256);
                 // The status is not checked here. If this call fails, the key is built from
                 // whatever the buffer holds, which may be nothing.
-                SLABHIDMethod.CsHidUart_GetString(i, Vid, Pid, path, 0x04);
+                SLABHIDMethod.CsHidUart_GetString(i, Vid, Pid, path, SLABHIDDefine.HID_UART_GET_SERIAL_STR);
                 string str = path.ToString();
                 string key = string.Format("{0:X4}-{1:X4}-", Vid, Pid);
                 key += str;

@@ -129,8 +129,8 @@ namespace WelsaTia.Lib
         public static extern int CsHidUart_GetNumDevices(out UInt32 numDevices, UInt16 vid, UInt16 pid);
         /// <summary>
         /// The caller allocates deviceString with enough capacity for the result, because the
-        /// library writes into it. options selects which string is returned. UsbHidApi passes 0x04
-        /// and uses the result as part of the device key.
+        /// library writes into it. options selects which string is returned. UsbHidApi passes
+        /// HID_UART_GET_SERIAL_STR and uses the result as part of the device key.
         /// </summary>
         [DllImport("HidUsb_CP2110.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int CsHidUart_GetString(UInt32 deviceNum, UInt16 vid, UInt16 pid, StringBuilder deviceString, UInt16 options);

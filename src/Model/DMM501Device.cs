@@ -377,11 +377,11 @@ namespace WelsaTia.Model
         {
             if (resolution <= 0.000001)
             {
-                return 0x7d0;
+                return 2000;
             }
             if (resolution <= 0.00001)
             {
-                return 0x4b0;
+                return 1200;
             }
             if (resolution <= 0.0001)
             {

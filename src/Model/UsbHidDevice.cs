@@ -127,11 +127,11 @@ namespace WelsaTia.Model
 
         public UartConfig GetConfig()
         {
-            uint baudrate = 0x1c200;
-            byte dataBits = 3;
-            byte parity = 0;
-            byte stopBits = 1;
-            byte flowControl = 0;
+            uint baudrate = 115200;
+            byte dataBits = SLABHIDDefine.HID_UART_EIGHT_DATA_BITS;
+            byte parity = SLABHIDDefine.HID_UART_NO_PARITY;
+            byte stopBits = SLABHIDDefine.HID_UART_LONG_STOP_BIT;
+            byte flowControl = SLABHIDDefine.HID_UART_NO_FLOW_CONTROL;
             SLABHIDMethod.CsHidUart_GetUartConfig(this.device, ref baudrate, ref dataBits, ref parity, ref stopBits, ref flowControl);
             UartConfig config = new UartConfig();
             config.baudrate = baudrate;
@@ -201,8 +201,8 @@ namespace WelsaTia.Model
         }
 
         /// <summary>
-        /// Reads in 512-byte chunks until a short chunk or status 0x12 ends it; data that arrives
-        /// with that status is still kept.
+        /// Reads in 512-byte chunks until a short chunk or a read time-out ends it; data that
+        /// arrives with the time-out is still kept.
         /// </summary>
         public byte[] Read()
         {
@@ -218,7 +218,7 @@ namespace WelsaTia.Model
                 // reads.
                 IntPtr destination = Marshal.AllocHGlobal((int)dataBytesToRead);
                 status = SLABHIDMethod.CsHidUart_Read(this.device, destination, dataBytesToRead, ref numBytesRead);
-                if ((status == 0) || (status == 0x12))
+                if ((status == 0) || (status == SLABHIDDefine.HID_UART_READ_TIMED_OUT))
                 {
                     capacity += (int)numBytesRead;
                     byte[] item = new byte[(int)numBytesRead];
@@ -227,7 +227,7 @@ namespace WelsaTia.Model
                 }
                 Marshal.FreeHGlobal(destination);
             }
-            while ((status != 0x12) && (dataBytesToRead == numBytesRead));
+            while ((status != SLABHIDDefine.HID_UART_READ_TIMED_OUT) && (dataBytesToRead == numBytesRead));
             // Chunks are joined into one array sized to the total number of bytes read.
             byte[] destinationArray = new byte[capacity];
             int destinationIndex = 0;
