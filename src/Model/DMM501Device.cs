@@ -98,7 +98,7 @@ namespace WelsaTia.Model
                 throw new Exception("USB HID Device is unavailable");
             }
             // Only a write of zero bytes counts as failure; a partial write is not detected.
-            if (this.device.WriteString(cmd + "\r\n") <= 0L)
+            if (this.device.WriteString(cmd + "\r\n") == 0)
             {
                 throw new Exception("USB HID Device Write Command Fail");
             }
@@ -257,7 +257,7 @@ namespace WelsaTia.Model
             {
                 this.Resolution = num;
             }
-            return (this.xfer("MEAS:" + measureType + "?" + range + "," + resolution) == "OK");
+            return (this.xfer("MEAS:" + measureType + "?" + range + "," + resolution) == SuccessStr);
         }
 
         /// <summary>
@@ -271,19 +271,19 @@ namespace WelsaTia.Model
 
         public bool SetBuffer(bool isOn)
         {
-            string str = "On";
+            string str = OnStr;
             if (!isOn)
             {
-                str = "Off";
+                str = OffStr;
             }
             string response = this.xfer("SENSe:BUFFer " + str);
             // The device may answer a buffer change with either reply, so both count as success.
-            return ((response == "OK") || (response == "Save Buffer Status Success"));
+            return ((response == SuccessStr) || (response == "Save Buffer Status Success"));
         }
 
         public CurrentRangeEnums GetCurrentRange()
         {
-            return WelsaTia.Enums.EnumHelper.FromCurrentString(this.xfer("SENS:CURR:DC:RANG?"));
+            return EnumHelper.FromCurrentString(this.xfer("SENS:CURR:DC:RANG?"));
         }
 
         public string GetCurrentDelay()
@@ -330,7 +330,7 @@ namespace WelsaTia.Model
 
         public ResistanceRangeEnums GetResistanceRange()
         {
-            return WelsaTia.Enums.EnumHelper.FromResistanceString(this.xfer("SENS:RES:RANG?"));
+            return EnumHelper.FromResistanceString(this.xfer("SENS:RES:RANG?"));
         }
 
         public string GetResistanceDelay()
@@ -340,7 +340,7 @@ namespace WelsaTia.Model
 
         public VoltageRangeEnums GetVoltageRange()
         {
-            return WelsaTia.Enums.EnumHelper.FromVoltageString(this.xfer("SENS:VOLT:DC:RANG?"));
+            return EnumHelper.FromVoltageString(this.xfer("SENS:VOLT:DC:RANG?"));
         }
 
         public double GetVoltageResolution()
@@ -361,7 +361,7 @@ namespace WelsaTia.Model
 
         public bool IsBufferOn()
         {
-            return this.xfer("SENSe:BUFFer?").Equals("On");
+            return this.xfer("SENSe:BUFFer?").Equals(OnStr);
         }
 
         private void RefreshTimeout()
@@ -404,12 +404,12 @@ namespace WelsaTia.Model
 
         public bool SetCurrentDelay(int millisecond)
         {
-            return (this.xfer($"SENS:CURR:DC:DEL {millisecond}") == "OK");
+            return (this.xfer($"SENS:CURR:DC:DEL {millisecond}") == SuccessStr);
         }
 
         public bool SetResistanceDelay(int millisecond)
         {
-            return (this.xfer($"SENS:RES:DEL {millisecond}") == "OK");
+            return (this.xfer($"SENS:RES:DEL {millisecond}") == SuccessStr);
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace WelsaTia.Model
         public bool SetSampleRate(double sampleRate)
         {
             string str = this.xfer($"SENSe:SRATe {sampleRate}");
-            if ((str == "OK") || (str == "Save SampleRate Success"))
+            if ((str == SuccessStr) || (str == "Save SampleRate Success"))
             {
                 this.SampleRate = sampleRate;
                 // The SampleRate setter has already refreshed the timeout, so this call repeats
@@ -431,12 +431,12 @@ namespace WelsaTia.Model
 
         public bool SetVoltageDelay(int millisecond)
         {
-            return (this.xfer($"SENS:VOLT:DC:DEL {millisecond}") == "OK");
+            return (this.xfer($"SENS:VOLT:DC:DEL {millisecond}") == SuccessStr);
         }
 
         public bool SetCurrentRange(CurrentRangeEnums range)
         {
-            return (this.xfer("SENS:CURR:DC:RANG " + EnumHelper.GetString(range)) == "OK");
+            return (this.xfer("SENS:CURR:DC:RANG " + EnumHelper.GetString(range)) == SuccessStr);
         }
 
         /// <summary>
@@ -444,8 +444,8 @@ namespace WelsaTia.Model
         /// </summary>
         public bool SetCurrentResolution(string resolution)
         {
-            bool flag = this.xfer("SENS:CURR:DC:RES " + resolution) == "OK";
-            if (flag)
+            bool accepted = this.xfer("SENS:CURR:DC:RES " + resolution) == SuccessStr;
+            if (accepted)
             {
                 double num;
                 if (double.TryParse(resolution, out num))
@@ -453,18 +453,18 @@ namespace WelsaTia.Model
                     this.Resolution = num;
                 }
             }
-            return flag;
+            return accepted;
         }
 
         public bool SetResistanceRange(ResistanceRangeEnums range)
         {
-            return (this.xfer("SENS:RES:RANG " + EnumHelper.GetString(range)) == "OK");
+            return (this.xfer("SENS:RES:RANG " + EnumHelper.GetString(range)) == SuccessStr);
         }
 
         public bool SetResistanceResolution(string resolution)
         {
-            bool flag = this.xfer("SENS:RES:RES " + resolution) == "OK";
-            if (flag)
+            bool accepted = this.xfer("SENS:RES:RES " + resolution) == SuccessStr;
+            if (accepted)
             {
                 double num;
                 if (double.TryParse(resolution, out num))
@@ -472,18 +472,18 @@ namespace WelsaTia.Model
                     this.Resolution = num;
                 }
             }
-            return flag;
+            return accepted;
         }
 
         public bool SetVoltageRange(VoltageRangeEnums range)
         {
-            return (this.xfer("SENS:VOLT:DC:RANG " + EnumHelper.GetString(range)) == "OK");
+            return (this.xfer("SENS:VOLT:DC:RANG " + EnumHelper.GetString(range)) == SuccessStr);
         }
 
         public bool SetVoltageResolution(string resolution)
         {
-            bool flag = this.xfer("SENS:VOLT:DC:RES " + resolution) == "OK";
-            if (flag)
+            bool accepted = this.xfer("SENS:VOLT:DC:RES " + resolution) == SuccessStr;
+            if (accepted)
             {
                 double num;
                 if (double.TryParse(resolution, out num))
@@ -491,7 +491,7 @@ namespace WelsaTia.Model
                     this.Resolution = num;
                 }
             }
-            return flag;
+            return accepted;
         }
     }
 }
