@@ -125,10 +125,10 @@ namespace WelsaTia.Api
             SLABHIDMethod.CsHidUart_GetNumDevices(out deviceCount, Vid, Pid);
             for (UInt32 i = 0; i < deviceCount; i++)
             {
-                StringBuilder path = new StringBuilder(256);
-                if (SLABHIDMethod.CsHidUart_GetString(i, Vid, Pid, path, SLABHIDDefine.HID_UART_GET_SERIAL_STR) == 0)
+                StringBuilder serial = new StringBuilder(256);
+                if (SLABHIDMethod.CsHidUart_GetString(i, Vid, Pid, serial, SLABHIDDefine.HID_UART_GET_SERIAL_STR) == 0)
                 {
-                    string str = path.ToString();
+                    string str = serial.ToString();
                     string key = string.Format("{0:X4}-{1:X4}-",Vid,Pid);
                     key += str;
                     if (!DeviceMap.ContainsKey(key))
@@ -155,11 +155,11 @@ namespace WelsaTia.Api
             //遍历所有设备，获取连接中的设备
             for (UInt32 i = 0; i < deviceCount; i++)
             {
-                StringBuilder path = new StringBuilder(256);
+                StringBuilder serial = new StringBuilder(256);
                 // The status is not checked here. If this call fails, the key is built from
                 // whatever the buffer holds, which may be nothing.
-                SLABHIDMethod.CsHidUart_GetString(i, Vid, Pid, path, SLABHIDDefine.HID_UART_GET_SERIAL_STR);
-                string str = path.ToString();
+                SLABHIDMethod.CsHidUart_GetString(i, Vid, Pid, serial, SLABHIDDefine.HID_UART_GET_SERIAL_STR);
+                string str = serial.ToString();
                 string key = string.Format("{0:X4}-{1:X4}-", Vid, Pid);
                 key += str;
                 list.Add(key);

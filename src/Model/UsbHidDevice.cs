@@ -197,7 +197,7 @@ namespace WelsaTia.Model
         public bool Open()
         {
             // Reopens with the stored index, VID and PID unless the handle is already open.
-            return ((!(this.device == IntPtr.Zero) && this.IsOpen) || (SLABHIDMethod.CsHidUart_Open(ref this.device, this.index, this.VID, this.PID) == 0));
+            return (((this.device != IntPtr.Zero) && this.IsOpen) || (SLABHIDMethod.CsHidUart_Open(ref this.device, this.index, this.VID, this.PID) == 0));
         }
 
         /// <summary>
@@ -208,8 +208,8 @@ namespace WelsaTia.Model
         {
             uint dataBytesToRead = 0x200;
             uint numBytesRead = 0;
-            int capacity = 0;
-            List<byte[]> list = new List<byte[]>();
+            int totalBytesRead = 0;
+            List<byte[]> chunks = new List<byte[]>();
             int status;
             do
             {
@@ -220,21 +220,21 @@ namespace WelsaTia.Model
                 status = SLABHIDMethod.CsHidUart_Read(this.device, destination, dataBytesToRead, ref numBytesRead);
                 if ((status == 0) || (status == SLABHIDDefine.HID_UART_READ_TIMED_OUT))
                 {
-                    capacity += (int)numBytesRead;
-                    byte[] item = new byte[(int)numBytesRead];
-                    Marshal.Copy(destination, item, 0, (int)numBytesRead);
-                    list.Add(item);
+                    totalBytesRead += (int)numBytesRead;
+                    byte[] chunk = new byte[(int)numBytesRead];
+                    Marshal.Copy(destination, chunk, 0, (int)numBytesRead);
+                    chunks.Add(chunk);
                 }
                 Marshal.FreeHGlobal(destination);
             }
             while ((status != SLABHIDDefine.HID_UART_READ_TIMED_OUT) && (dataBytesToRead == numBytesRead));
             // Chunks are joined into one array sized to the total number of bytes read.
-            byte[] destinationArray = new byte[capacity];
+            byte[] destinationArray = new byte[totalBytesRead];
             int destinationIndex = 0;
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < chunks.Count; i++)
             {
-                Array.Copy(list[i], 0, destinationArray, destinationIndex, list[i].Length);
-                destinationIndex += list[i].Length;
+                Array.Copy(chunks[i], 0, destinationArray, destinationIndex, chunks[i].Length);
+                destinationIndex += chunks[i].Length;
             }
             return destinationArray;
         }
@@ -266,9 +266,9 @@ namespace WelsaTia.Model
             return (SLABHIDMethod.CsHidUart_SetProductString(this.device, productString, (byte)productString.Length) == 0);
         }
 
-        public bool SetSerialString(string productString)
+        public bool SetSerialString(string serialString)
         {
-            return (SLABHIDMethod.CsHidUart_SetSerialString(this.device, productString, (byte)productString.Length) == 0);
+            return (SLABHIDMethod.CsHidUart_SetSerialString(this.device, serialString, (byte)serialString.Length) == 0);
         }
 
         public bool SetConfig(UartConfig config)
@@ -340,8 +340,7 @@ namespace WelsaTia.Model
             }
             set
             {
-                bool enable = value;
-                SLABHIDMethod.CsHidUart_SetUartEnable(this.device, enable);
+                SLABHIDMethod.CsHidUart_SetUartEnable(this.device, value);
             }
         }
     }
