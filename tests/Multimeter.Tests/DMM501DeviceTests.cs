@@ -9,7 +9,7 @@ using Xunit;
 namespace WelsaTia.Tests
 {
     /// <summary>
-    /// The meter's commands (jobs 8 to 18) and the rules they rest on.
+    /// The meter's commands and the rules they rest on.
     /// </summary>
     public class DMM501DeviceTests
     {

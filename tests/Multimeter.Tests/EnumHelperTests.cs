@@ -6,7 +6,7 @@ using Xunit;
 namespace WelsaTia.Tests
 {
     /// <summary>
-    /// Range text to range and back (job 19).
+    /// Range text to range and back.
     /// </summary>
     public class EnumHelperTests
     {

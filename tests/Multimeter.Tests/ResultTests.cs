@@ -5,7 +5,7 @@ using Xunit;
 namespace WelsaTia.Tests
 {
     /// <summary>
-    /// Value text to value, and a value to a display number and prefix (job 20).
+    /// Value text to value, and a value to a display number and prefix.
     /// </summary>
     public class ResultTests
     {

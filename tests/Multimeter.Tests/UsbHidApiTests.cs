@@ -7,7 +7,7 @@ using Xunit;
 namespace WelsaTia.Tests
 {
     /// <summary>
-    /// Finding the meters and following them being plugged in and removed (jobs 1 to 3).
+    /// Finding the meters and following them being plugged in and removed.
     /// </summary>
     public class UsbHidApiTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace WelsaTia.Tests
 {
     /// <summary>
-    /// One bridge: its identity, bytes and text, UART and USB settings (jobs 4 to 7).
+    /// One bridge: its identity, bytes and text, UART and USB settings.
     /// </summary>
     public class UsbHidDeviceTests
     {
